@@ -83,7 +83,7 @@ namespace ZalreTec.SharePointServices.SolutionAdministration
         }
 
         /// <summary>
-        /// Throws from the indexer if the id is unknown; any error while listing deployed web
+        /// Gives null if the id is unknown; any error while listing deployed web
         /// applications leaves that list empty instead.
         /// </summary>
         public static SolutionProperties GetSolution(Guid solutionGuid)
@@ -92,6 +92,8 @@ namespace ZalreTec.SharePointServices.SolutionAdministration
 
             Microsoft.SharePoint.Administration.SPSolution solution =
                Microsoft.SharePoint.Administration.SPFarm.Local.Solutions[solutionGuid];
+            if (solution == null)
+                return null;
 
             bool deployed = solution.Deployed; 
             bool containsWebApplicationResource = solution.ContainsWebApplicationResource;
