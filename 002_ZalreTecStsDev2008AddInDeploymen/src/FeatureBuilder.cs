@@ -56,13 +56,13 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                 bool fileNeedsSave = false;
 
                 System.Xml.XmlNamespaceManager xmlnsManager = new System.Xml.XmlNamespaceManager(xmlDoc.NameTable);
-                xmlnsManager.AddNamespace("sp", "http://schemas.microsoft.com/sharepoint"); //Set the namespace prefix
+                xmlnsManager.AddNamespace("sp", "http://schemas.microsoft.com/sharepoint/"); //Set the namespace prefix
 
                 // Only files whose root element is Elements are examined. Other .xml files in the
                 // folder are loaded and then left untouched.
                 if (xmlDoc.DocumentElement.Name == "Elements") {
                     // Receivers.
-                    System.Xml.XmlNode oAssemblyNode = xmlDoc.SelectSingleNode("//Assembly", xmlnsManager);
+                    System.Xml.XmlNode oAssemblyNode = xmlDoc.SelectSingleNode("//sp:Assembly", xmlnsManager);
                     if (oAssemblyNode != null && !targetAssembly.StartsWith(oAssemblyNode.InnerText)) {
                         DialogResult result = MessageBox.Show("Assembly " + oAssemblyNode.InnerText + " is not the current assembly.\r\n" +
                                                               "Would you like to update the Element Event Receiver assembly with the current assembly information?",
@@ -74,7 +74,7 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                         }
                     }
                     // Controls.
-                    System.Xml.XmlNode oControlNode = xmlDoc.SelectSingleNode("//Control", xmlnsManager);
+                    System.Xml.XmlNode oControlNode = xmlDoc.SelectSingleNode("//sp:Control", xmlnsManager);
                     if (oControlNode != null && (oControlNode.Attributes["ControlAssembly"] != null))
                         if (oControlNode.Attributes["ControlAssembly"].Value != targetAssembly) {
                             DialogResult result = MessageBox.Show("Assembly " + oControlNode.Attributes["ControlAssembly"].Value + " is not the current assembly.\r\n" +
@@ -87,7 +87,7 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                             }
                         }
                     // Workflows.
-                    System.Xml.XmlNode oWorkflowNode = xmlDoc.SelectSingleNode("//Workflow", xmlnsManager);
+                    System.Xml.XmlNode oWorkflowNode = xmlDoc.SelectSingleNode("//sp:Workflow", xmlnsManager);
                     if (oWorkflowNode != null && oWorkflowNode.Attributes["CodeBesideAssembly"] != null && oWorkflowNode.Attributes["CodeBesideAssembly"].Value != targetAssembly) {
                         DialogResult result = MessageBox.Show("Assembly " + oWorkflowNode.Attributes["CodeBesideAssembly"].Value + " is not the current assembly.\r\n" +
                                                               "Would you like to update the Workflow Code Beside Assembly with the current assembly information?",
