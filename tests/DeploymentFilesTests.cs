@@ -7,7 +7,7 @@ namespace Tests
 {
     public class DeploymentFilesTests
     {
-        private static readonly string BuildPath = Path.GetDirectoryName(typeof(DeploymentFilesTests).Assembly.Location);
+        private static readonly string BuildPath = Helpers.Bin.TrimEnd(Path.DirectorySeparatorChar);
         private static readonly string Current = typeof(DeploymentFilesTests).Assembly.FullName;
 
         /// <summary>A project folder with one file of each kind, every one naming the given assembly.</summary>

@@ -15,6 +15,9 @@ namespace Tests
         public const string WebApp80 = "SharePoint - 80";
         public const string WebApp8080 = "SharePoint - 8080";
 
+        /// <summary>The tests' build output, which holds every part and stand-in they run.</summary>
+        public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
         public static string NewFolder()
         {
             string path = Path.Combine(Path.GetTempPath(), "zalretec-tests", Guid.NewGuid().ToString("N"));

@@ -10,9 +10,8 @@ namespace Tests
         [InlineData("Custom WCM Provider 2")]
         public void TheGeneratorRunsTheProvider(string title)
         {
-            string folder = Path.GetDirectoryName(typeof(SolutionProvidersTests).Assembly.Location);
-            string output = Helpers.Run("mono", "\"" + Path.Combine(folder, "stsdev.exe") + "\" \"" +
-                Path.Combine(folder, "WcmSolutionProviders.dll") + "\" \"" + title + "\"");
+            string output = Helpers.Run("mono", "\"" + Path.Combine(Helpers.Bin, "stsdev.exe") + "\" \"" +
+                Path.Combine(Helpers.Bin, "WcmSolutionProviders.dll") + "\" \"" + title + "\"");
             Assert.Equal("Solution: " + title + "\n" +
                 "AssemblyDeployment: True\nSafeControlSettings: True\nDeploymentTarget: GlobalAssemblyCache\nCasPermissions: False\n" +
                 "WebPart FooWebPart\nWebPart BarWebPart\nFeature WebParts\n" +
