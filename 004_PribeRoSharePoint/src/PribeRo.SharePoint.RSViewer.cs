@@ -3,8 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.WebPartPages;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.ReportingServices.SharePoint.UI.WebParts;
 using Microsoft.Reporting.WebForms;
