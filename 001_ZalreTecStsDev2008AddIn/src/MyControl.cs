@@ -285,11 +285,15 @@ namespace ZalreTec.StsDev2008AddIn
         }
 
         /// <summary>
-        /// This needs a current row whose SolutionId cell holds a string in Guid format; a null or
-        /// malformed value makes the Guid constructor throw.
+        /// Guid.Empty when the grid has no current row (an empty farm); otherwise the current row's
+        /// SolutionId cell must hold a string in Guid format, or the Guid constructor throws.
         /// </summary>
         private Guid GetSelectedSolutionGuid()
         {
+            if (this.m_dataGridView.CurrentRow == null)
+            {
+                return Guid.Empty;
+            }
             string idAsString = this.m_dataGridView.CurrentRow.Cells[SolutionIdColumn].Value as String;
             Guid solutionId = new Guid(idAsString);
             return solutionId;

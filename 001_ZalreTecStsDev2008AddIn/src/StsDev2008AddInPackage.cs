@@ -69,8 +69,9 @@ namespace ZalreTec.StsDev2008AddIn
             // The base call must come first so the package is sited and GetService works before
             // any handler binds.
             base.Initialize();
-            // Only the deployed-solutions command is bound here; a handler that is never bound has
-            // no menu command and its OnExecute is never reached.
+            // Both commands are bound here; a handler that is never bound has no menu command and
+            // its OnExecute is never reached.
+            new AddBuildTargetsFile(this).Bind();
             new DisplayDeployedSolutionsHandler(this).Bind();
         }
 
