@@ -2,6 +2,7 @@
 // over one real project file on disk, the selected project. Items and configurations added
 // through it become part of the project file when the project is saved.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -71,7 +72,7 @@ namespace EnvDTE
         {
             if (project == null)
                 return null;
-            string include = project.Document.SelectNodes("//*[@Include]").Cast<XmlElement>().Select(e => e.GetAttribute("Include"))
+            string include = project.Items.Select(e => e.GetAttribute("Include"))
                 .FirstOrDefault(i => string.Equals(Path.GetFileName(i.Replace('\\', '/')), FileName, StringComparison.OrdinalIgnoreCase));
             return include == null ? null : new ProjectItem(project, include);
         }
@@ -94,6 +95,12 @@ namespace EnvDTE
         public ConfigurationManager ConfigurationManager { get; private set; }
 
         internal XmlDocument Document { get; private set; }
+
+        /// <summary>The project file's items: every element with an Include.</summary>
+        internal IEnumerable<XmlElement> Items
+        {
+            get { return Document.SelectNodes("//*[@Include]").Cast<XmlElement>(); }
+        }
 
         internal string Folder
         {
@@ -186,7 +193,7 @@ namespace EnvDTE
         /// <summary>Removes the item from the project and its file or folder from disk.</summary>
         public void Delete()
         {
-            foreach (XmlElement item in ContainingProject.Document.SelectNodes("//*[@Include]").Cast<XmlElement>().Where(e => e.GetAttribute("Include") == include).ToList())
+            foreach (XmlElement item in ContainingProject.Items.Where(e => e.GetAttribute("Include") == include).ToList())
                 item.ParentNode.RemoveChild(item);
             string path = Path.Combine(ContainingProject.Folder, include);
             if (Directory.Exists(path))
