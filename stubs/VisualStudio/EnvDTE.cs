@@ -67,13 +67,14 @@ namespace EnvDTE
             this.project = project;
         }
 
-        /// <summary>The project item whose file has the name, or null.</summary>
+        /// <summary>The project item whose file has the name or the full path, or null.</summary>
         public ProjectItem FindProjectItem(string FileName)
         {
             if (project == null)
                 return null;
             string include = project.Items.Select(e => e.GetAttribute("Include"))
-                .FirstOrDefault(i => string.Equals(Path.GetFileName(i.Replace('\\', '/')), FileName, StringComparison.OrdinalIgnoreCase));
+                .FirstOrDefault(i => string.Equals(Path.GetFileName(i.Replace('\\', '/')), FileName, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(Path.Combine(project.Folder, i).Replace('\\', '/'), FileName.Replace('\\', '/'), StringComparison.OrdinalIgnoreCase));
             return include == null ? null : new ProjectItem(project, include);
         }
     }

@@ -30,18 +30,19 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
             Project theProject = theDte.SelectedItems.Item(1).Project;
 
             if (theProject != null) {
-                ProjectItem targetsFile = theDte.Solution.FindProjectItem("Microsoft.SharePoint.targets");
-                // FindProjectItem searches the whole solution, so a match in another project does
-                // not count.
+                string deploymentFilesPath = Path.Combine(Path.GetDirectoryName(theProject.FullName), "DeploymentFiles");
+                // FindProjectItem searches the whole solution, so it is asked for this project's own
+                // file by its full path, and a match in another project does not count.
+                ProjectItem targetsFile = theDte.Solution.FindProjectItem(Path.Combine(deploymentFilesPath, "Microsoft.SharePoint.targets"));
                 if (targetsFile != null && (targetsFile.ContainingProject.FullName == theProject.FullName)) {
                     var package = Package as StsDev2008AddInPackage;
                     package.SendMessageToUser("Add StsDev 2008 Targets", "This project already includes a target file.");
                 } else {
                     ProjectItem deploymentFolder = null;
                     try {
-                        // Delete the deployment files directory and begin anew.
-                        if (Directory.Exists(@"DeploymentFiles")) {
-                            Directory.Delete(@"DeploymentFiles");
+                        // Delete the project's deployment files directory and begin anew.
+                        if (Directory.Exists(deploymentFilesPath)) {
+                            Directory.Delete(deploymentFilesPath, true);
                         }
 
                         // The targets file is placed in this folder, and the Import added later
@@ -54,19 +55,23 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
                         AddTargetFile(ref deploymentFolder);
 
                         // The project is saved before unloading so the XML edits start from the
-                        // current in-memory state, and it is reloaded only after they are written
-                        // to disk.
+                        // current in-memory state, and it is reloaded after they are written to
+                        // disk, or after they fail, so it is never left unloaded.
                         theProject.Save(theProject.FullName);
                         string projectFile = theProject.FullName;
                         theDte.ExecuteCommand("Project.UnloadProject", string.Empty);
-                        UpdateProjectFileXml(projectFile);
-                        theDte.ExecuteCommand("Project.ReloadProject", string.Empty);
-                    } catch (COMException comException) {
+                        try {
+                            UpdateProjectFileXml(projectFile);
+                        } finally {
+                            theDte.ExecuteCommand("Project.ReloadProject", string.Empty);
+                        }
+                    } catch (Exception exception) when (exception is COMException || exception is XmlException ||
+                                                        exception is IOException || exception is UnauthorizedAccessException) {
                         // Removes the half-created folder so a retry is not blocked by it.
                         if (deploymentFolder != null)
                             deploymentFolder.Delete();
                         var package = Package as StsDev2008AddInPackage;
-                        package.SendMessageToUser("Project Item Error", comException.Message, OLEMSGBUTTON.OLEMSGBUTTON_OK,
+                        package.SendMessageToUser("Project Item Error", exception.Message, OLEMSGBUTTON.OLEMSGBUTTON_OK,
                                       OLEMSGDEFBUTTON.OLEMSGDEFBUTTON_FIRST, OLEMSGICON.OLEMSGICON_CRITICAL);
                     } finally {
                         // The temporary copy in UserLocalDataPath is removed whether or not the
@@ -162,7 +167,7 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
             theDte.Solution.FindProjectItem("Microsoft.SharePoint.targets");
 
             if (theProject != null) {
-                ProjectItem targetsFile = theDte.Solution.FindProjectItem("Microsoft.SharePoint.targets");
+                ProjectItem targetsFile = theDte.Solution.FindProjectItem(Path.Combine(Path.GetDirectoryName(theProject.FullName), @"DeploymentFiles\Microsoft.SharePoint.targets"));
                 if (targetsFile != null && (targetsFile.ContainingProject.FullName == theProject.FullName)) {
                     return true;
                 }
