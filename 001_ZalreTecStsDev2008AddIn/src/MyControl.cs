@@ -186,6 +186,7 @@ namespace ZalreTec.StsDev2008AddIn
                 webAppList.Add(item.Text);
             }
             SolutionManager.RetractSolution(solutionId, webAppList);
+            this.m_dataGridView.DataSource = new SolutionDataTable();
         }
 
         private void DeployToHandler(object sender, EventArgs e)
@@ -206,6 +207,7 @@ namespace ZalreTec.StsDev2008AddIn
                 webAppList.Add(item.Text);
             }
             SolutionManager.DeploySolution(solutionId, webAppList);
+            this.m_dataGridView.DataSource = new SolutionDataTable();
         }
 
         private void DeleteSolution(object sender, EventArgs e)
