@@ -127,10 +127,13 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                                                                 MessageBoxButtons.YesNo);
                             if (result == System.Windows.Forms.DialogResult.Yes) {
                                 xmlDoc.DocumentElement.Attributes["ReceiverAssembly"].Value = targetAssembly;
-                                // A failed save of the feature file is ignored and the walk
+                                // A failed save of the feature file is reported and the walk
                                 // carries on with the next file.
                                 try { xmlDoc.Save(fileName); }
-                                catch { }
+                                catch (Exception ex) {
+                                    MessageBox.Show("Unable to save " + fileName + ".\r\n" + ex.Message,
+                                                    "Receiver Assembly - Save Failed");
+                                }
                             }
                         }
                         xmlDoc = null;
