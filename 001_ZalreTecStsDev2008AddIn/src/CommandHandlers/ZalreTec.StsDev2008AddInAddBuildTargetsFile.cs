@@ -167,7 +167,7 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
             theDte.Solution.FindProjectItem("Microsoft.SharePoint.targets");
 
             if (theProject != null) {
-                ProjectItem targetsFile = theDte.Solution.FindProjectItem(Path.Combine(Path.GetDirectoryName(theProject.FullName), @"DeploymentFiles\Microsoft.SharePoint.targets"));
+                ProjectItem targetsFile = theDte.Solution.FindProjectItem(Path.Combine(Path.GetDirectoryName(theProject.FullName), "DeploymentFiles", "Microsoft.SharePoint.targets"));
                 if (targetsFile != null && (targetsFile.ContainingProject.FullName == theProject.FullName)) {
                     return true;
                 }
