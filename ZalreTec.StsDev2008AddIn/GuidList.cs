@@ -10,8 +10,7 @@ namespace ZalreTec.StsDev2008AddIn
         public const string guidStsDev2008AddInPkgString = "554a9a3e-c26d-4af1-b584-cbaeb259591a";
 
         /// <summary>
-        /// Command set GUID, repeated as a literal in each CommandID attribute, so all these must
-        /// stay the same.
+        /// Command set GUID, named by each CommandID attribute; it must match the command table.
         /// </summary>
         public const string guidStsDev2008AddInCmdSetString = "8f225202-2672-4a25-a8fd-48d5bd00c1e4";
 

@@ -10,10 +10,10 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
     /// <summary>
-    /// Same command set as DisplayDeployedSolutionsHandler; command 0x0100 versus 0x0101 tells the
-    /// two apart.
+    /// Same command set as DisplayDeployedSolutionsHandler; cmdidAddTargetFile versus
+    /// cmdidDeployedSolutions tells the two apart.
     /// </summary>
-    [CommandID("8f225202-2672-4a25-a8fd-48d5bd00c1e4", 0x0100)]
+    [CommandID(GuidList.guidStsDev2008AddInCmdSetString, PkgCmdIDList.cmdidAddTargetFile)]
     internal sealed class AddBuildTargetsFile : MenuCommandHandler {
         private bool m_enabled;
 

@@ -5,7 +5,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Shell;
 
 namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
-    [CommandID("8f225202-2672-4a25-a8fd-48d5bd00c1e4", 0x0101)]
+    [CommandID(GuidList.guidStsDev2008AddInCmdSetString, PkgCmdIDList.cmdidDeployedSolutions)]
     internal sealed class DisplayDeployedSolutionsHandler : MenuCommandHandler {
         public DisplayDeployedSolutionsHandler(Microsoft.VisualStudio.Shell.Package package) : base(package) {
         }
