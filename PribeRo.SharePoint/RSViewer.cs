@@ -19,11 +19,11 @@ namespace PribeRo.SharePoint
         {
             base.OnPreInit(e);
 
-            SPWeb webSPSite = SPContext.Current.Web;
+            SPWeb web = SPContext.Current.Web;
             // Each page uses its own web's default master page, which is why this is set in
             // PreInit.
-            string strMasterRoot = webSPSite.ServerRelativeUrl + "/_catalogs/masterpage/default.master";
-            this.MasterPageFile = strMasterRoot;
+            string masterPageUrl = web.ServerRelativeUrl + "/_catalogs/masterpage/default.master";
+            this.MasterPageFile = masterPageUrl;
         }
         protected override void OnLoad(EventArgs e)
         {
@@ -31,31 +31,31 @@ namespace PribeRo.SharePoint
             if (!Page.IsPostBack)
             {
                 SPWeb web = SPContext.Current.Web;
-                SPListItem r = null;
+                SPListItem reportItem = null;
                 // ListId and ItemId are used only when both are present, and they take priority
                 // over "report"; a malformed ListId throws in the Guid constructor.
                 if (Request["ItemId"] != null && Request["ListId"] != null)
                 {
-                    SPList l = web.Lists[new Guid(Request["ListId"].ToString())];
-                    if (l != null)
+                    SPList list = web.Lists[new Guid(Request["ListId"].ToString())];
+                    if (list != null)
                     {
-                        r = l.Items.GetItemById(Convert.ToInt32(Request["ItemId"]));
+                        reportItem = list.Items.GetItemById(Convert.ToInt32(Request["ItemId"]));
                     }
                 }
                 else if (Request["report"] != null)
                 {
-                    r = web.GetListItem(Request["report"].ToString());
+                    reportItem = web.GetListItem(Request["report"].ToString());
                 }
                 // If no report is found, the page shows no title and the viewer gets no path.
-                if (r != null)
+                if (reportItem != null)
                 {
-                    LiteralPageTitle.Text = r.Title;
-                    LabelPageTitleInTitleArea.Text = r.Title;
+                    LiteralPageTitle.Text = reportItem.Title;
+                    LabelPageTitleInTitleArea.Text = reportItem.Title;
 
                     // The viewer is given an absolute URL built from the item's server-relative
                     // file path.
-                    m_sqlRsWebPart.ReportPath = SPContext.Current.Site.MakeFullUrl(r.File.ServerRelativeUrl);
-                    ReportParameterDefaultCollection params1 = m_sqlRsWebPart.OverrideParameters;
+                    m_sqlRsWebPart.ReportPath = SPContext.Current.Site.MakeFullUrl(reportItem.File.ServerRelativeUrl);
+                    ReportParameterDefaultCollection overrideParameters = m_sqlRsWebPart.OverrideParameters;
 
                     m_sqlRsWebPart.HyperlinkTarget = "_blank";
 
@@ -70,7 +70,7 @@ namespace PribeRo.SharePoint
                             string name = key.Substring(2);
                             string value = Request[key].ToString();
                             ReportParameter param = new ReportParameter(name, value);
-                            params1.Add(param);
+                            overrideParameters.Add(param);
                         }
                     }
                 }

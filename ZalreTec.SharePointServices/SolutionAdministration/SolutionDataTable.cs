@@ -20,20 +20,20 @@ namespace ZalreTec.SharePointServices.SolutionAdministration
             
 
             Microsoft.SharePoint.Administration.SPSolutionCollection solutions = Microsoft.SharePoint.Administration.SPFarm.Local.Solutions;
-            string str;
+            string deployedTo;
             foreach (Microsoft.SharePoint.Administration.SPSolution currentSolution in solutions)
             {
                 // Solutions without web application resources are farm-wide, so they show "Global"
                 // instead of a site list.
-                str = "Global";
+                deployedTo = "Global";
                 if (currentSolution.ContainsWebApplicationResource)
                 {
-                    str = "";
+                    deployedTo = "";
                     foreach (Microsoft.SharePoint.Administration.SPWebApplication deployedWebApplication in currentSolution.DeployedWebApplications)
                     {
                         // Takes the first alternate URL of each web application and ends every
                         // entry with ";", so two sites read "a;b;".
-                        str = str + deployedWebApplication.AlternateUrls[0].IncomingUrl + ";";
+                        deployedTo = deployedTo + deployedWebApplication.AlternateUrls[0].IncomingUrl + ";";
                     }
                 }
 
@@ -42,7 +42,7 @@ namespace ZalreTec.SharePointServices.SolutionAdministration
                     currentSolution.Id, 
                     currentSolution.DisplayName, 
                     currentSolution.DeploymentState.ToString(), 
-                    str});
+                    deployedTo});
 
            }
 

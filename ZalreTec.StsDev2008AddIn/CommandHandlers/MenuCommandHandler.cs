@@ -21,9 +21,9 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
 
             // Find the command id for the attribute
             foreach (Object objAttribute in this.GetType().GetCustomAttributes(false)) {
-                var a = objAttribute as CommandIDAttribute;
-                if(a != null)
-                    m_commandId = new CommandID(a.Guid, (int) a.Command);
+                var commandIdAttribute = objAttribute as CommandIDAttribute;
+                if(commandIdAttribute != null)
+                    m_commandId = new CommandID(commandIdAttribute.Guid, (int) commandIdAttribute.Command);
             }
         }
 
