@@ -29,7 +29,6 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
             
             // Getting the assembly name.
             string targetAssembly = assembly.FullName;
-            assembly = null;
             UpdateXmlFiles(targetAssembly, projectPath, buildPath);
         }
 
@@ -136,7 +135,6 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                                 }
                             }
                         }
-                        xmlDoc = null;
                     }
                 }
             }
@@ -167,7 +165,6 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                             xmlDoc.Save(fileName);
                         }
                     }
-                    xmlDoc = null;
                 }
             }
         }
@@ -195,7 +192,6 @@ namespace ZalreTec.StsDev2008AddIn.DeploymentFiles
                             xmlDoc.Save(fileName);
                         }
                     }
-                    xmlDoc = null;
                 }
             }
         }

@@ -124,11 +124,9 @@ namespace ZalreTec.StsDev2008AddIn
                 if (m_pane == null)
                 {
                     IVsOutputWindow outputWindow = this.GetService(typeof(SVsOutputWindow)) as IVsOutputWindow;
-                    IVsOutputWindowPane tmpPane;
                     // Writes go to the shared General pane rather than to a pane of its own.
                     Guid paneGuid = Microsoft.VisualStudio.VSConstants.GUID_OutWindowGeneralPane;
-                    outputWindow.GetPane(ref paneGuid, out tmpPane);
-                    m_pane = tmpPane;
+                    outputWindow.GetPane(ref paneGuid, out m_pane);
                 }
                 return m_pane;
             }

@@ -15,10 +15,7 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
     /// </summary>
     [CommandID(GuidList.guidStsDev2008AddInCmdSetString, PkgCmdIDList.cmdidAddTargetFile)]
     internal sealed class AddBuildTargetsFile : MenuCommandHandler {
-        private bool m_enabled;
-
         public AddBuildTargetsFile(Microsoft.VisualStudio.Shell.Package package) : base(package) {
-            m_enabled = true;
         }
 
         protected override void OnExecute(OleMenuCommand command) {
@@ -164,7 +161,6 @@ namespace ZalreTec.StsDev2008AddIn.CommandHandlers {
         /// </summary>
         private bool ProjectIncludesTargetFile(ref DTE theDte) {
             Project theProject = theDte.SelectedItems.Item(1).Project;
-            theDte.Solution.FindProjectItem("Microsoft.SharePoint.targets");
 
             if (theProject != null) {
                 ProjectItem targetsFile = theDte.Solution.FindProjectItem(Path.Combine(Path.GetDirectoryName(theProject.FullName), "DeploymentFiles", "Microsoft.SharePoint.targets"));
